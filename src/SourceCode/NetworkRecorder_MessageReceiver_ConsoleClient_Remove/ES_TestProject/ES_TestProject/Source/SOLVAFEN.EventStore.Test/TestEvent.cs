@@ -1,0 +1,9 @@
+namespace ES_TestProject
+{
+    public class TestEvent
+    {
+        public TestEvent()
+        {
+        }
+    }
+}
