@@ -30,27 +30,22 @@ namespace ES_TestProject
                                             .PerformOnAnyNode();
 
             var gossipSeeds = "192.168.0.1:2123,192.168.0.2:2123,192.168.0.3:2123";
-            var clusterDns = gossipSeeds.Split(',').Select(p =>
+            var gossipSeedEndPoints = gossipSeeds.Split(',').Select(seed =>
                                                  {
-                                                     var keyVal = p.Split(':');
-                                                     var address = keyVal[0];
-                                                     var port = keyVal[1];
-                                                     var szPort = Convert.ToInt32(port);
-                                                     var endpoint = IPAddress.Parse(address);
-
-                                                     var ss = new IPEndPoint(endpoint, szPort);
-                                                     return ss;
+                                                     var hostAndPort = seed.Split(':');
+                                                     var address = IPAddress.Parse(hostAndPort[0]);
+                                                     var port = Convert.ToInt32(hostAndPort[1]);
+                                                     return new IPEndPoint(address, port);
                                                  }).ToArray();
 
-            var clusterSettings = (ClusterSettings)ClusterSettings.Create()
-                                                                  .DiscoverClusterViaGossipSeeds()
-                                                                  .SetGossipSeedEndPoints(clusterDns);
+            var clusterSettings = ClusterSettings.Create()
+                                                 .DiscoverClusterViaGossipSeeds()
+                                                 .SetGossipSeedEndPoints(gossipSeedEndPoints);
 
             //Connection To Cluster
             Connection = EventStoreConnection.Create(builder, clusterSettings);
 
-            var t = Connection.ConnectAsync();
-            t.Wait();
+            Connection.ConnectAsync().Wait();
         }
 
         #endregion
