@@ -33,8 +33,7 @@ namespace ES_TestProject
 
             Console.WriteLine("Setting MetaData And Starting Subscription");
             _subscription = es.SubscribeToAllFrom(Position.End, true, WhenEventAppeared);
-            var t = es.SetStreamMetadataAsync(StreamId, ExpectedVersion.Any, sm);
-            t.Wait();
+            es.SetStreamMetadataAsync(StreamId, ExpectedVersion.Any, sm).Wait();
             Console.WriteLine("Stating Timer");
 
             _timer = new Timer
@@ -51,7 +50,7 @@ namespace ES_TestProject
             Console.ReadLine();
         }
 
-        static void WhenEventAppeared(EventStoreCatchUpSubscription arg1, ResolvedEvent evt)
+        static void WhenEventAppeared(EventStoreCatchUpSubscription subscription, ResolvedEvent evt)
         {
             if(evt.OriginalStreamId.StartsWith("$") || evt.OriginalStreamId.StartsWith("@"))
                 return;
@@ -66,9 +65,7 @@ namespace ES_TestProject
 
         static void TriggerExecution(IEventStoreConnection connection)
         {
-            var te = new TestEvent();
-
-            var buffer = SerializationExtensions.Serialize(te);
+            var buffer = SerializationExtensions.Serialize(new TestEvent());
 
             var eventData = new EventData(
                 Guid.NewGuid(),
@@ -77,7 +74,7 @@ namespace ES_TestProject
                 buffer,
                 null);
             
-            var result = connection.AppendToStreamAsync(StreamId, ExpectedVersion.Any, eventData);
+            connection.AppendToStreamAsync(StreamId, ExpectedVersion.Any, eventData);
 
             _count++;
 
