@@ -34,8 +34,7 @@ namespace ES_TestProject
         public static object Deserialize(byte[] bytes, Type type)
         {
             var strData = Encoding.UTF8.GetString(bytes);
-            var t = JsonConvert.DeserializeObject(strData, type, Settings);
-            return t;
+            return JsonConvert.DeserializeObject(strData, type, Settings);
         }
 
         /// <summary>
@@ -45,8 +44,7 @@ namespace ES_TestProject
         /// <param name="typeString">Type to deserialize the string into.</param>
         public static object Deserialize(byte[] bytes, string typeString)
         {
-            var t = Type.GetType(typeString);
-            return Deserialize(bytes, t);
+            return Deserialize(bytes, Type.GetType(typeString));
         }
     }
 }
